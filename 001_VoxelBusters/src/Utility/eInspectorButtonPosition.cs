@@ -1,0 +1,24 @@
+using AOT;
+using System.Diagnostics;
+using UnityEngine;
+using VoxelBusters.Utility;
+using Debug = UnityEngine.Debug;
+
+namespace VoxelBusters.Utility
+{
+	#region Types
+
+	/// <summary>
+	/// Position values for rendering inspector button.
+	/// </summary>
+	public enum eInspectorButtonPosition
+	{
+		/// <summary>
+		/// Only two placements exist; TOP is zero, so it is the default.
+		/// </summary>
+		TOP,
+		BOTTOM
+	}
+
+	#endregion
+}
