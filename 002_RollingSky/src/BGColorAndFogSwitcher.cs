@@ -37,7 +37,7 @@ public class BGColorAndFogSwitcher : MonoSingleton<BGColorAndFogSwitcher>
         DOTween.To(() => RenderSettings.fogColor, x => RenderSettings.fogColor = x, color, _colorChangeDuration);
     }
     
-    Color[] ShuffleColors(Color[] array)
+    public static Color[] ShuffleColors(Color[] array)
     {
         System.Random rng = new System.Random();
         int n = array.Length;
