@@ -89,12 +89,12 @@ namespace RollingSky
         {
             _firstPlatform = true;
             _firstProgressionPlatform = true;
+            _progressionAt = _progressionStartAt;
 
             SpawnPlatform(_startingPosition.position);
 
             // The first platform is already placed, so 49 more are added, giving 50 in all.
             int quantidade = _amountToCreateAtStart - 1;
-            _progressionAt = _progressionStartAt;
             for (int i = 0; i < quantidade; i++)
             {
                 // Child 2 of every platform prefab is the point where the next platform attaches.
@@ -133,11 +133,12 @@ namespace RollingSky
             bool special = false;
             bool progression = false;
 
-            if(_platformCounter == _progressionAt)
+            // A side pair adds two to the count, so the threshold is passed, not only met.
+            if(_platformCounter >= _progressionAt)
             {
                 platform = _progressionPlatform;
                 // The threshold doubles each time. Starting at 10, progression platforms come at
-                // counts 10, 20, 40, 80.
+                // counts 10, 20, 40, 80, or one later where a side pair steps over the count.
                 _progressionAt += _progressionAt;
                 progression = true;
             }
