@@ -340,6 +340,14 @@ public class GameTests
         themes = Screen(Run("press Back", "wait 1", "press Themes", "wait 1", "press OpenChest", "wait 1", "press Claim", "wait 1", "show"), "ThemesScreen");
         Assert.Contains("RemindScreen", themes);
         Assert.DoesNotContain("Remind,", themes);
+
+        // With every theme won, the chest stays locked: it has nothing left to give.
+        foreach (string id in new[] { "fire_score", "ice_score", "gold_score" }) Saved.StoreItemUnlock(id);
+        Saved.FreeRewardUnlockDate = DateTime.Today.AddDays(-1);
+        Launch();
+        themes = Screen(Run("press Themes", "wait 1", "show"), "ThemesScreen");
+        Assert.Contains("LockedChest", themes);
+        Assert.DoesNotContain("OpenChest", themes);
     }
 
     [Fact]
@@ -393,5 +401,12 @@ public class GameTests
 
         Transform slope = UnityEngine.Object.FindObjectOfType<PillarsSpawner>().transform;
         Assert.InRange(Children(slope).Max(p => p.position.z), 69f, 91f);
+
+        // A level that starts further on gets pillar blocks all the way to its first platform.
+        Engine.UnloadAll();
+        _scene = new Scene();
+        _scene.Level.transform.GetChild(2).position = new Vector3(0, 0, 30);
+        Assert.True(System.Threading.Tasks.Task.Run(() => Engine.Load()).Wait(10000));
+        Assert.True(Children(_scene.Level.transform.GetChild(1)).Max(p => p.position.z) > 30);
     }
 }

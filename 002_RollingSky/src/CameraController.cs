@@ -21,6 +21,7 @@ public class CameraController : MonoBehaviour
     private Camera _camera;
     private float _originalFOV;
     private Sequence _sequence;
+    private Tweener _shakeFade;
 
     private bool _shaking;
     [SerializeField] private float _shakeMagnitude = 2f;
@@ -93,7 +94,7 @@ public class CameraController : MonoBehaviour
 
         // The shake fades to nothing over 3 s. The sequence's OnComplete puts the starting
         // magnitude back for the next boost.
-        DOTween.To(() => _shakeMagnitude, x => _shakeMagnitude = x, 0, 3f);
+        _shakeFade = DOTween.To(() => _shakeMagnitude, x => _shakeMagnitude = x, 0, 3f);
 
         _sequence = DOTween.Sequence();
         _sequence.Append(_camera.DOFieldOfView(_speedBoostFOV, 0.7f));
@@ -120,10 +121,14 @@ public class CameraController : MonoBehaviour
         _boosting = false;
         SpeedLines(false);
 
-        // The field of view is only snapped back while the boost sequence is still running.
+        // The field of view is only snapped back while the boost sequence is still running. Kill
+        // runs no OnComplete, so the shake is stopped and its magnitude put back here.
         if(_sequence.IsPlaying())
         {
             _sequence.Kill();
+            _shakeFade.Kill();
+            _shaking = false;
+            _shakeMagnitude = _originalShakeMagnitude;
             _camera.DOFieldOfView(_originalFOV, 0.2f);
         }
     }

@@ -27,9 +27,8 @@ public class ChestController : MonoBehaviour
     void Awake()
     {
         _cleanedUpPrizes = new List<StoreItem>();
-        // Stops at Length - 1, so the last prize is never a candidate; only items still locked in
-        // storage are kept, looked up by Name.
-        for (int i = 0; i < _prizes.Length - 1; i++)
+        // Only items still locked in storage are kept, looked up by Name.
+        for (int i = 0; i < _prizes.Length; i++)
         {
             string n = _prizes[i].Name;
             StoreItemData d = MonoSingleton<PersistenceEngine>.Instance.StoreItems[n];
@@ -45,8 +44,8 @@ public class ChestController : MonoBehaviour
         _remindScreen.SetActive(false);
 
         // Strictly before today: a date stamped at any time today keeps the chest locked until the
-        // next calendar day.
-        if (MonoSingleton<PersistenceEngine>.Instance.FreeRewardUnlockDate < System.DateTime.Today)
+        // next calendar day. With no prize left to give it stays locked.
+        if (MonoSingleton<PersistenceEngine>.Instance.FreeRewardUnlockDate < System.DateTime.Today && _cleanedUpPrizes.Count > 0)
         {
             _lockedChestButton.SetActive(false);
             _unlockedChestButton.SetActive(true);
@@ -78,7 +77,7 @@ public class ChestController : MonoBehaviour
         _chestWindow.transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
         _claimScreen.transform.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack);
         // Chosen on open, not on claim; the int Random.Range excludes its maximum, so every kept
-        // prize can come up, and an empty list throws here.
+        // prize can come up. The chest only opens while the list holds one.
         _selectedPrize = _cleanedUpPrizes[Random.Range(0, _cleanedUpPrizes.Count)];
         _previewBall.GetComponent<Renderer>().material = _selectedPrize.Prefab.GetComponent<Renderer>().sharedMaterial;
     }

@@ -265,9 +265,9 @@ namespace RollingSky
                 {
                     if(_firstPlatform)
                     {
-                        // On the first platform the gap is set as an absolute z, not added to the
-                        // previous value.
-                        _currentZPos = _minZEmptyGap;
+                        // On the first platform every gap is the smallest one. The level starts
+                        // at z 0, so the first block begins at _minZEmptyGap.
+                        _currentZPos += _minZEmptyGap;
                     }
                     else
                     {
@@ -348,6 +348,7 @@ namespace RollingSky
         private void OnReset()
         {
             _currentZPos = 0;
+            _spawningBlock = false;
             _firstPlatform = true;
             _firstProgressionPlatform = true;
             _platformCounter = 1;
