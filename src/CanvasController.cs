@@ -99,7 +99,7 @@ public class CanvasController : MonoSingleton<CanvasController>
         _gameController.StartGame();
     }
 
-    public void TransitionToGame2()
+    public void TransitionToGameDelayed()
     {
         // The coroutine runs on this controller, so StartGame below is called before the old
         // screen is hidden.

@@ -59,7 +59,7 @@ public class TitleScreenController : MenuController
     public void ButtonStart()
     {
         // The gameplay screen is delayed by half a second, leaving time for the pop-out below.
-        MonoSingleton<CanvasController>.Instance.TransitionToGame2();
+        MonoSingleton<CanvasController>.Instance.TransitionToGameDelayed();
 
         // These elements are collapsed at once instead of animating out with the rest.
         _highscoreIcon.transform.localScale = Vector3.zero;

@@ -114,10 +114,10 @@ namespace RollingSky
             // Both values are 0, so the random x offset is 0 and x is clamped to 0. Each step
             // moves 2 down and 1 forward from the attachment point.
             float xLimit = 0f;
-            float xAdiction = 0;
+            float xOffset = 0;
 
-            Vector3 addiction = new Vector3(Random.Range(-xAdiction, xAdiction), -2, 1);
-            position = position + addiction;
+            Vector3 offset = new Vector3(Random.Range(-xOffset, xOffset), -2, 1);
+            position = position + offset;
 
             if (position.x > xLimit)
             {
@@ -153,8 +153,8 @@ namespace RollingSky
                     platform = _sidePlatformPrefabs[platformIndex];
                     
                     // A side platform is moved 0.3 left or right with equal chance.
-                    xAdiction = Random.Range(0f, 1f) <= 0.5f ? -0.3f : 0.3f;
-                    position = position + new Vector3(xAdiction, 0, 0);
+                    xOffset = Random.Range(0f, 1f) <= 0.5f ? -0.3f : 0.3f;
+                    position = position + new Vector3(xOffset, 0, 0);
                 }
                 else
                 {
@@ -325,12 +325,12 @@ namespace RollingSky
                 // and the right side toward +x.
                 xPos -= _leftBlockXSeparation;
                 Vector3 position = new Vector3(xPos, _leftBlockY, _currentZPos);
-                var aux = Instantiate(_pillarPrefab, position, Quaternion.identity);
+                var pillar = Instantiate(_pillarPrefab, position, Quaternion.identity);
 
-                aux.transform.parent = _pillarsParent;
+                pillar.transform.parent = _pillarsParent;
                 // Takes whatever pillar material GradientSwitcher holds at spawn time.
-                aux.GetComponent<MeshRenderer>().material = MonoSingleton<GradientSwitcher>.Instance.PillarMaterial;
-                _pillars.Add(aux);
+                pillar.GetComponent<MeshRenderer>().material = MonoSingleton<GradientSwitcher>.Instance.PillarMaterial;
+                _pillars.Add(pillar);
             }
             
             xPos = 0f;
@@ -338,11 +338,11 @@ namespace RollingSky
             {
                 xPos += _rightBlockXSeparation;
                 Vector3 position = new Vector3(xPos, _rightBlockY, _currentZPos);
-                var aux = Instantiate(_pillarPrefab, position, Quaternion.identity);
+                var pillar = Instantiate(_pillarPrefab, position, Quaternion.identity);
 
-                aux.transform.parent = _pillarsParent;
-                aux.GetComponent<MeshRenderer>().material = MonoSingleton<GradientSwitcher>.Instance.PillarMaterial;
-                _pillars.Add(aux);
+                pillar.transform.parent = _pillarsParent;
+                pillar.GetComponent<MeshRenderer>().material = MonoSingleton<GradientSwitcher>.Instance.PillarMaterial;
+                _pillars.Add(pillar);
             }
         }
         private void OnReset()
