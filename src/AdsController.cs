@@ -54,8 +54,7 @@ public class AdsController : MonoBehaviour
             _firstGameSinceLaunch = false;
             return;
         }
-        TimeSpan dif = DateTime.Now - _lastAdDate;
-        double secondsSinceLastAd = dif.TotalSeconds;
+        double secondsSinceLastAd = (DateTime.Now - _lastAdDate).TotalSeconds;
         if (secondsSinceLastAd >= _minSecondsBetweenAds)
         {
             MonoSingleton<GoogleMobileAdsController>.Instance.ShowInterstitial();

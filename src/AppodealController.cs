@@ -18,8 +18,7 @@ public class AppodealController : MonoSingleton<AppodealController>
     // Start is called before the first frame update
     void Start()
     {
-        string appKey = String.Empty;
-        appKey = _androidAppKey;
+        string appKey = _androidAppKey;
     }
 
     void OnApplicationFocus(bool hasFocus)

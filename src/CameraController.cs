@@ -62,8 +62,7 @@ public class CameraController : MonoBehaviour
     {
         // X is always 0, so the camera never follows the ball sideways. The position is rebuilt
         // from the target every frame.
-        Vector3 aux = new Vector3(0, _target.position.y, _target.position.z) - _offset;
-        transform.position = aux;
+        transform.position = new Vector3(0, _target.position.y, _target.position.z) - _offset;
 
         //---------------------------Shake---------------------------
         if(_shaking)
@@ -79,9 +78,7 @@ public class CameraController : MonoBehaviour
             shakeVector *= _shakeMagnitude;
             // The shake is added on top of the freshly rebuilt follow position, so offsets from
             // earlier frames never pile up.
-            aux = transform.position + shakeVector;
-
-            transform.position = aux;
+            transform.position += shakeVector;
         }
 
         //---------------------------Shake---------------------------

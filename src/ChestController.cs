@@ -30,9 +30,7 @@ public class ChestController : MonoBehaviour
         // Only items still locked in storage are kept, looked up by Name.
         for (int i = 0; i < _prizes.Length; i++)
         {
-            string n = _prizes[i].Name;
-            StoreItemData d = MonoSingleton<PersistenceEngine>.Instance.StoreItems[n];
-            if (d.Locked)
+            if (MonoSingleton<PersistenceEngine>.Instance.StoreItems[_prizes[i].Name].Locked)
                 _cleanedUpPrizes.Add(_prizes[i]);
         }
     }

@@ -1,5 +1,4 @@
 using GameAnalyticsSDK;
-using GoogleMobileAds.Api;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,8 +35,8 @@ public class GameOverScreenController : MenuController
 
     private void Start()
     {
-        MonoSingleton<GoogleMobileAdsController>.Instance.RV.OnAdClosed += new EventHandler<EventArgs>(OnRewardedVideoClosed);
-        MonoSingleton<GoogleMobileAdsController>.Instance.RV.OnAdRewarded += new EventHandler<Reward>(OnRewardReceived);
+        MonoSingleton<GoogleMobileAdsController>.Instance.RV.OnAdClosed += OnRewardedVideoClosed;
+        MonoSingleton<GoogleMobileAdsController>.Instance.RV.OnAdRewarded += OnRewardReceived;
     }
 
     protected override void OnEnable()
@@ -80,7 +79,7 @@ public class GameOverScreenController : MenuController
             Camera c = Camera.main;
             // Places the highscore particles at the bottom edge of an orthographic main camera
             // view.
-            Vector3 worldBottom = c.transform.position - new Vector3(0, 1, 0) * c.orthographicSize;
+            Vector3 worldBottom = c.transform.position - Vector3.up * c.orthographicSize;
             _particleEffect = SimplePool.Spawn(_highscorePS, worldBottom, _highscorePS.transform.rotation);
         }
         else

@@ -104,15 +104,14 @@ public class IAPController : MonoSingleton<IAPController> {
   /// Returns null until a successful product response arrives, or when no product has this id.
   /// </summary>
   public BillingProduct GetProduct (string id){
-    BillingProduct result = null;
     if (_products == null) {
-      return result;
+      return null;
     }
     foreach (var item in _products) {
       if (item.ProductIdentifier == id) {
         return item;
       }
     }
-    return result;
+    return null;
   }
 }

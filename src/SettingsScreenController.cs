@@ -14,7 +14,7 @@ public class SettingsScreenController : MenuController
         base.Awake();
 
         // Music defaults to on when no preference has been saved yet.
-        _music = PlayerPrefs.GetInt("Music", 1) == 1 ? true : false;
+        _music = PlayerPrefs.GetInt("Music", 1) == 1;
 
         if (_music)
         {

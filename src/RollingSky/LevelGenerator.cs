@@ -94,8 +94,7 @@ namespace RollingSky
             SpawnPlatform(_startingPosition.position);
 
             // The first platform is already placed, so 49 more are added, giving 50 in all.
-            int quantidade = _amountToCreateAtStart - 1;
-            for (int i = 0; i < quantidade; i++)
+            for (int i = 0; i < _amountToCreateAtStart - 1; i++)
             {
                 // Child 2 of every platform prefab is the point where the next platform attaches.
                 SpawnPlatform(_currentPlatform.transform.GetChild(2).position);
