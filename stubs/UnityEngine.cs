@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine, UnityEngine.UI and AOT), which can't be had here. It is
+// Stand-in for the Unity engine (UnityEngine and UnityEngine.UI), which can't be had here. It is
 // not a rebuilt engine: it holds only the members the game's scripts call, and runs their life
 // cycle as Unity does. Engine is the host's handle: it loads the scene built in code, steps one
 // frame at a time and unloads everything. Nothing is drawn; a Rigidbody only moves by its velocity,
@@ -825,16 +825,5 @@ namespace UnityEngine.UI
     public class Button : Behaviour
     {
         public Image image { get { return GetComponent<Image>(); } }
-    }
-}
-
-namespace AOT
-{
-    [AttributeUsage(AttributeTargets.Method)]
-    public class MonoPInvokeCallbackAttribute : Attribute
-    {
-        public MonoPInvokeCallbackAttribute(Type type)
-        {
-        }
     }
 }

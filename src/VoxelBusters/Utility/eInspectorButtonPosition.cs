@@ -1,9 +1,3 @@
-using AOT;
-using System.Diagnostics;
-using UnityEngine;
-using VoxelBusters.Utility;
-using Debug = UnityEngine.Debug;
-
 namespace VoxelBusters.Utility
 {
 	#region Types
